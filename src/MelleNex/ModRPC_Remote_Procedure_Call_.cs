@@ -68,6 +68,8 @@ internal static class ObjectDBCopyOtherDBPatch
             {
                 if (minorFortitudeEffect != null) minorFortitudeEffect.m_startEffects = poisonresist.m_startEffects;
                 if (mediumFortitudeEffect != null) mediumFortitudeEffect.m_startEffects = poisonresist.m_startEffects;
+                if (majorFortitudeEffect != null) majorFortitudeEffect.m_startEffects = poisonresist.m_startEffects;
+                if (mythicFortitudeEffect != null) mythicFortitudeEffect.m_startEffects = poisonresist.m_startEffects;
             }
             if (healthLingering != null)
             {
