@@ -69,8 +69,6 @@ namespace UnityEngine
 
 		public override string name { get => gameObject.name; set => gameObject.name = value; }
 
-		public T? GetComponent<T>() => gameObject.GetComponent<T>();
-
 		internal void Wake()
 		{
 			if (awake) return;

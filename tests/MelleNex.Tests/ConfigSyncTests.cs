@@ -63,6 +63,18 @@ namespace MelleNex.Tests
 		}
 
 		[Fact]
+		public void ServerSendsAChangedEntryToItsPeers()
+		{
+			ZPackage? sent = null;
+			Game.Connect(server: true).other.Register<ZPackage>(Channel, (_, package) => sent = package);
+			toggle.Value = Toggle.Off;
+			ZNet.instance = null;
+			toggle.Value = Toggle.On;
+			ClientGets(sent!);
+			Assert.Equal(Toggle.Off, toggle.Value);
+		}
+
+		[Fact]
 		public void PackageOfAnotherVersionIsNotTaken()
 		{
 			ConfigSync configSync = (ConfigSync)typeof(MelleNexPlugin).GetField("ConfigSync", BindingFlags.NonPublic | BindingFlags.Static)!.GetValue(null)!;

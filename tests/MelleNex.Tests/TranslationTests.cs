@@ -30,6 +30,15 @@ namespace MelleNex.Tests
 			StatusEffect effect = Game.Db.m_StatusEffects.Find(se => se.name == "SE_MajorIntellect")!;
 			Assert.Equal("Major Intellect", Localization.instance.Localize(effect.m_name));
 			Assert.Equal("+30 maximum Eitr for 30 minutes", Localization.instance.Localize(effect.m_tooltip));
+			try
+			{
+				Localization.instance.SetupLanguage("German");
+				Assert.Equal("Major Intellect", Localization.instance.Localize(effect.m_name));
+			}
+			finally
+			{
+				Localization.instance.SetupLanguage("English");
+			}
 		}
 	}
 }
