@@ -122,7 +122,8 @@ namespace ServerSync
 			if (entry is not { SynchronizedConfig: true } || ZNet.instance == null) return;
 			if (ZNet.instance.IsServer())
 			{
-				foreach (ZNetPeer peer in ZNet.instance.m_peers) peer.m_rpc.Invoke(Name, Package());
+				ZPackage package = Package();
+				foreach (ZNetPeer peer in ZNet.instance.m_peers) peer.m_rpc.Invoke(Name, package);
 			}
 			else if (serverLocked && serverValues.TryGetValue(entry.BaseConfig, out string? value) && value != entry.BaseConfig.GetSerializedValue())
 			{
