@@ -32,7 +32,7 @@ namespace LocalizationManager
 		{
 			foreach (Assembly plugin in plugins)
 			{
-				foreach (string language in new[] { "English", localization.GetSelectedLanguage() })
+				foreach (string language in new[] { "English", localization.GetSelectedLanguage() }.Distinct())
 				{
 					foreach (KeyValuePair<string, string> word in Read(plugin, language)) localization.AddWord(word.Key, word.Value);
 				}
