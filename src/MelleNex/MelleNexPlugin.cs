@@ -50,8 +50,8 @@ namespace MelleNex
 			LocalizationManager.Localizer.Load();
 			// The lock entry is bound first and registered as the locking entry, so while it is
 			// On, only server admins can change the synced entries below.
-			MelleNexPlugin._serverConfigLocked = this.config<MelleNexPlugin.Toggle>("1 - General", "Lock Configuration", MelleNexPlugin.Toggle.On, "If on, the configuration is locked and can be changed by server admins only.", true);
-		MelleNexPlugin.ConfigSync.AddLockingConfigEntry<MelleNexPlugin.Toggle>(MelleNexPlugin._serverConfigLocked);
+			_serverConfigLocked = config("1 - General", "Lock Configuration", Toggle.On, "If on, the configuration is locked and can be changed by server admins only.", true);
+		ConfigSync.AddLockingConfigEntry(_serverConfigLocked);
 
 			//efectos
 			RavenPotionEffectRegister.minorDefenseEffect = ScriptableObject.CreateInstance<RavenPotionSe_Stats>();

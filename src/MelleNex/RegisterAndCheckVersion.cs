@@ -19,13 +19,13 @@ namespace MelleNex
         static void Prefix(ZNetPeer peer, ref ZNet __instance)
         {
             MelleNexLogger.LogDebug("Registering version RPC handler");
-            peer.m_rpc.Register<ZPackage>($"MelleNex_VersionCheck", new Action<ZRpc,ZPackage>(RpcHandlers.RPC_MelleNex_Version));
+            peer.m_rpc.Register<ZPackage>("MelleNex_VersionCheck", RpcHandlers.RPC_MelleNex_Version);
 
             MelleNexLogger.LogInfo("Invoking version check");
             ZPackage package = new ZPackage();
-            package.Write("1.0.1");
+            package.Write(ModVersion);
             // invoke version check RPC
-            peer.m_rpc.Invoke($"MelleNex_VersionCheck", package);
+            peer.m_rpc.Invoke("MelleNex_VersionCheck", package);
         }
     }
     [HarmonyPatch(typeof(FejdStartup), "ShowConnectError")]
