@@ -121,10 +121,9 @@ namespace MelleNex
 
 			// Each potion gets its own config section named after its prefab, with one synced
 			// IsRecipeEnabled toggle that defaults to On.
-			ConfigEntry<Toggle> configEntry = config<Toggle>("RP_PotionMinorDefense", "IsRecipeEnabled", Toggle.On, "Enable recipe for Minor Defense potion");
 			// Binding the entry rather than its value lets the recipe follow later changes,
 			// including values pushed by the server.
-			item.RecipeIsActive = configEntry;
+			item.RecipeIsActive = config("RP_PotionMinorDefense", "IsRecipeEnabled", Toggle.On, "Enable recipe for Minor Defense potion");
 
 				// m_shared belongs to the prefab's item data, so these settings reach every copy
 				// of the potion that is spawned from it.
@@ -199,8 +198,7 @@ namespace MelleNex
 			item1.Description.Spanish("Otorga +10 de armadura durante 20 minutos.");
 
 			// The section name must stay unique per potion, or two potions would share one toggle.
-			ConfigEntry<Toggle> configEntry1 = config<Toggle>("RP_PotionMediumDefense", "IsRecipeEnabled", Toggle.On, "Enable recipe for Medium Defense potion");
-			item1.RecipeIsActive = configEntry1;
+			item1.RecipeIsActive = config("RP_PotionMediumDefense", "IsRecipeEnabled", Toggle.On, "Enable recipe for Medium Defense potion");
 
 			var shared1 = item1.Prefab.GetComponent<ItemDrop>().m_itemData.m_shared;
 			shared1.m_consumeStatusEffect = RavenPotionEffectRegister.mediumDefenseEffect;
@@ -262,8 +260,7 @@ namespace MelleNex
 			item2.Description.English("Grants a major boost to your armor for 30 minutes.");
 			item2.Description.Spanish("Otorga +15 de armadura durante 30 minutos.");
 
-			ConfigEntry<Toggle> configEntry2 = config<Toggle>("RP_PotionMajorDefense", "IsRecipeEnabled", Toggle.On, "Enable recipe for Major Defense potion");
-			item2.RecipeIsActive = configEntry2;
+			item2.RecipeIsActive = config("RP_PotionMajorDefense", "IsRecipeEnabled", Toggle.On, "Enable recipe for Major Defense potion");
 			var shared2 = item2.Prefab.GetComponent<ItemDrop>().m_itemData.m_shared;
 			shared2.m_consumeStatusEffect = RavenPotionEffectRegister.majorDefenseEffect;
 			shared2.m_itemType = ItemDrop.ItemData.ItemType.Consumable;
@@ -320,8 +317,7 @@ namespace MelleNex
 			item3.Description.English("Grants a mythic boost to your armor for 1 hour.");
 			item3.Description.Spanish("Otorga +20 de armadura durante 1 hora.");
 
-			ConfigEntry<Toggle> configEntry3 = config<Toggle>("RP_PotionMythicDefense", "IsRecipeEnabled", Toggle.On, "Enable recipe for Mythic Defense potion");
-			item3.RecipeIsActive = configEntry3;
+			item3.RecipeIsActive = config("RP_PotionMythicDefense", "IsRecipeEnabled", Toggle.On, "Enable recipe for Mythic Defense potion");
 			var shared3 = item3.Prefab.GetComponent<ItemDrop>().m_itemData.m_shared;
 			shared3.m_consumeStatusEffect = RavenPotionEffectRegister.mythicDefenseEffect;
 			shared3.m_itemType = ItemDrop.ItemData.ItemType.Consumable;
@@ -381,8 +377,7 @@ namespace MelleNex
 			item4.Description.English("Grants a minor boost to your maximum health for 10 minutes.");
 			item4.Description.Spanish("Otorga +10 de vida máxima durante 10 minutos.");
 
-			ConfigEntry<Toggle> configEntry4 = config<Toggle>("RP_PotionMinorFortitude", "IsRecipeEnabled", Toggle.On, "Enable recipe for Minor Fortitude potion");
-			item4.RecipeIsActive = configEntry4;
+			item4.RecipeIsActive = config("RP_PotionMinorFortitude", "IsRecipeEnabled", Toggle.On, "Enable recipe for Minor Fortitude potion");
 
 				var shared4 = item4.Prefab.GetComponent<ItemDrop>().m_itemData.m_shared;
 				shared4.m_consumeStatusEffect = RavenPotionEffectRegister.minorFortitudeEffect;
@@ -444,8 +439,7 @@ namespace MelleNex
 			item5.Description.English("Grants a medium boost to your maximum health for 20 minutes.");
 			item5.Description.Spanish("Otorga +20 de vida máxima durante 20 minutos.");
 
-			ConfigEntry<Toggle> configEntry5 = config<Toggle>("RP_PotionMediumFortitude", "IsRecipeEnabled", Toggle.On, "Enable recipe for Medium Fortitude potion");
-			item5.RecipeIsActive = configEntry5;
+			item5.RecipeIsActive = config("RP_PotionMediumFortitude", "IsRecipeEnabled", Toggle.On, "Enable recipe for Medium Fortitude potion");
 				var shared5 = item5.Prefab.GetComponent<ItemDrop>().m_itemData.m_shared;
 				shared5.m_consumeStatusEffect = RavenPotionEffectRegister.mediumFortitudeEffect;
 				shared5.m_itemType = ItemDrop.ItemData.ItemType.Consumable;
@@ -503,8 +497,7 @@ namespace MelleNex
 			item6.Description.English("Grants a major boost to your maximum health for 30 minutes.");
 			item6.Description.Spanish("Otorga +30 de vida máxima durante 30 minutos.");
 
-			ConfigEntry<Toggle> configEntry6 = config<Toggle>("RP_PotionMajorFortitude", "IsRecipeEnabled", Toggle.On, "Enable recipe for Major Fortitude potion");
-			item6.RecipeIsActive = configEntry6;
+			item6.RecipeIsActive = config("RP_PotionMajorFortitude", "IsRecipeEnabled", Toggle.On, "Enable recipe for Major Fortitude potion");
 			var shared6 = item6.Prefab.GetComponent<ItemDrop>().m_itemData.m_shared;
 			shared6.m_consumeStatusEffect = RavenPotionEffectRegister.majorFortitudeEffect;
 			shared6.m_itemType = ItemDrop.ItemData.ItemType.Consumable;
@@ -560,8 +553,7 @@ namespace MelleNex
 			item7.Description.English("Grants a mythic boost to your maximum health for 1 hour.");
 			item7.Description.Spanish("Otorga +40 de vida máxima durante 1 hora.");
 
-			ConfigEntry<Toggle> configEntry7 = config<Toggle>("RP_PotionMythicFortitude", "IsRecipeEnabled", Toggle.On, "Enable recipe for Mythic Fortitude potion");
-			item7.RecipeIsActive = configEntry7;
+			item7.RecipeIsActive = config("RP_PotionMythicFortitude", "IsRecipeEnabled", Toggle.On, "Enable recipe for Mythic Fortitude potion");
 			var shared7 = item7.Prefab.GetComponent<ItemDrop>().m_itemData.m_shared;
 			shared7.m_consumeStatusEffect = RavenPotionEffectRegister.mythicFortitudeEffect;
 			shared7.m_itemType = ItemDrop.ItemData.ItemType.Consumable;
@@ -619,8 +611,7 @@ namespace MelleNex
 			item8.Description.Spanish("Otorga +10 de Eitr máximo durante 10 minutos.");
 			// In this family the config, name and description follow the same layout as the
 			// others; the section name again equals the prefab name.
-			ConfigEntry<Toggle> configEntry8 = config<Toggle>("RP_PotionMinorIntellect", "IsRecipeEnabled", Toggle.On, "Enable recipe for Minor Intellect potion");
-			item8.RecipeIsActive = configEntry8;
+			item8.RecipeIsActive = config("RP_PotionMinorIntellect", "IsRecipeEnabled", Toggle.On, "Enable recipe for Minor Intellect potion");
 
 				var shared8 = item8.Prefab.GetComponent<ItemDrop>().m_itemData.m_shared;
 				shared8.m_consumeStatusEffect = RavenPotionEffectRegister.minorIntellectEffect;
@@ -674,8 +665,7 @@ namespace MelleNex
 			item9.Name.Spanish("Poción de Intelecto Media");
 			item9.Description.English("Grants a medium boost to your maximum Eitr for 20 minutes.");
 			item9.Description.Spanish("Otorga +20 de Eitr máximo durante 20 minutos.");
-			ConfigEntry<Toggle> configEntry9 = config<Toggle>("RP_PotionMediumIntellect", "IsRecipeEnabled", Toggle.On, "Enable recipe for Medium Intellect potion");
-			item9.RecipeIsActive = configEntry9;
+			item9.RecipeIsActive = config("RP_PotionMediumIntellect", "IsRecipeEnabled", Toggle.On, "Enable recipe for Medium Intellect potion");
 
 				var shared9 = item9.Prefab.GetComponent<ItemDrop>().m_itemData.m_shared;
 				shared9.m_consumeStatusEffect = RavenPotionEffectRegister.mediumIntellectEffect;
@@ -730,8 +720,7 @@ namespace MelleNex
 			item10.Name.Spanish("Poción de Intelecto Mayor");
 			item10.Description.English("Grants a major boost to your maximum Eitr for 30 minutes.");
 			item10.Description.Spanish("Otorga +30 de Eitr máximo durante 30 minutos.");
-			ConfigEntry<Toggle> configEntry10 = config<Toggle>("RP_PotionMajorIntellect", "IsRecipeEnabled", Toggle.On, "Enable recipe for Major Intellect potion");
-			item10.RecipeIsActive = configEntry10;
+			item10.RecipeIsActive = config("RP_PotionMajorIntellect", "IsRecipeEnabled", Toggle.On, "Enable recipe for Major Intellect potion");
 
 				var shared10 = item10.Prefab.GetComponent<ItemDrop>().m_itemData.m_shared;
 				shared10.m_consumeStatusEffect = RavenPotionEffectRegister.majorIntellectEffect;
@@ -786,8 +775,7 @@ namespace MelleNex
 			item11.Name.Spanish("Poción de Intelecto Mítica");
 			item11.Description.English("Grants a mythic boost to your maximum Eitr for 1 hour.");
 			item11.Description.Spanish("Otorga +40 de Eitr máximo durante 1 hora.");
-			ConfigEntry<Toggle> configEntry11 = config<Toggle>("RP_PotionMythicIntellect", "IsRecipeEnabled", Toggle.On, "Enable recipe for Mythic Intellect potion");
-			item11.RecipeIsActive = configEntry11;
+			item11.RecipeIsActive = config("RP_PotionMythicIntellect", "IsRecipeEnabled", Toggle.On, "Enable recipe for Mythic Intellect potion");
 
 				var shared11 = item11.Prefab.GetComponent<ItemDrop>().m_itemData.m_shared;
 				shared11.m_consumeStatusEffect = RavenPotionEffectRegister.mythicIntellectEffect;
@@ -844,8 +832,7 @@ namespace MelleNex
 			item12.Name.Spanish("Poción de Agilidad Menor");
 			item12.Description.English("Grants a minor boost to your maximum Stamina for 10 minutes.");
 			item12.Description.Spanish("Otorga +10 de Aguante máximo durante 10 minutos.");
-			ConfigEntry<Toggle> configEntry12 = config<Toggle>("RP_PotionMinorAgility", "IsRecipeEnabled", Toggle.On, "Enable recipe for Minor Agility potion");
-			item12.RecipeIsActive = configEntry12;
+			item12.RecipeIsActive = config("RP_PotionMinorAgility", "IsRecipeEnabled", Toggle.On, "Enable recipe for Minor Agility potion");
 
 				var shared12 = item12.Prefab.GetComponent<ItemDrop>().m_itemData.m_shared;
 				shared12.m_consumeStatusEffect = RavenPotionEffectRegister.minorAgilityEffect;
@@ -899,8 +886,7 @@ namespace MelleNex
 			item13.Name.Spanish("Poción de Agilidad Media");
 			item13.Description.English("Grants a medium boost to your maximum Stamina for 20 minutes.");
 			item13.Description.Spanish("Otorga +20 de Aguante máximo durante 20 minutos.");
-			ConfigEntry<Toggle> configEntry13 = config<Toggle>("RP_PotionMediumAgility", "IsRecipeEnabled", Toggle.On, "Enable recipe for Medium Agility potion");
-			item13.RecipeIsActive = configEntry13;
+			item13.RecipeIsActive = config("RP_PotionMediumAgility", "IsRecipeEnabled", Toggle.On, "Enable recipe for Medium Agility potion");
 
 				var shared13 = item13.Prefab.GetComponent<ItemDrop>().m_itemData.m_shared;
 				shared13.m_consumeStatusEffect = RavenPotionEffectRegister.mediumAgilityEffect;
@@ -955,8 +941,7 @@ namespace MelleNex
 			item14.Name.Spanish("Poción de Agilidad Mayor");
 			item14.Description.English("Grants a major boost to your maximum Stamina for 30 minutes.");
 			item14.Description.Spanish("Otorga +30 de Aguante máximo durante 30 minutos.");
-			ConfigEntry<Toggle> configEntry14 = config<Toggle>("RP_PotionMajorAgility", "IsRecipeEnabled", Toggle.On, "Enable recipe for Major Agility potion");
-			item14.RecipeIsActive = configEntry14;
+			item14.RecipeIsActive = config("RP_PotionMajorAgility", "IsRecipeEnabled", Toggle.On, "Enable recipe for Major Agility potion");
 
 				var shared14 = item14.Prefab.GetComponent<ItemDrop>().m_itemData.m_shared;
 				shared14.m_consumeStatusEffect = RavenPotionEffectRegister.majorAgilityEffect;
@@ -1012,8 +997,7 @@ namespace MelleNex
 			item15.Name.Spanish("Poción de Agilidad Mítica");
 			item15.Description.English("Grants a mythic boost to your maximum Stamina for 1 hour.");
 			item15.Description.Spanish("Otorga +40 de Aguante máximo durante 1 hora.");
-			ConfigEntry<Toggle> configEntry15 = config<Toggle>("RP_PotionMythicAgility", "IsRecipeEnabled", Toggle.On, "Enable recipe for Mythic Agility potion");
-			item15.RecipeIsActive = configEntry15;
+			item15.RecipeIsActive = config("RP_PotionMythicAgility", "IsRecipeEnabled", Toggle.On, "Enable recipe for Mythic Agility potion");
 
 				var shared15 = item15.Prefab.GetComponent<ItemDrop>().m_itemData.m_shared;
 				shared15.m_consumeStatusEffect = RavenPotionEffectRegister.mythicAgilityEffect;
