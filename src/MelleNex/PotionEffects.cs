@@ -221,10 +221,10 @@ internal static class ObjectDBCopyOtherDBPatch
                             if (seRaven.potionCategory != PotionCategory.None && 
                                 seRaven.potionCategory == nuevaSE.potionCategory)
                             {
-                                string basetoLocalized = Localization.instance.Localize("$msg_potion_active_error");
+                                string baseMessage = Localization.instance.Localize("$msg_potion_active_error");
                                 // The category name is shown in brackets after the localized
                                 // message.
-                                string msgLocalized = string.Format("{0} ({1})", basetoLocalized, nuevaSE.potionCategory);
+                                string msgLocalized = string.Format("{0} ({1})", baseMessage, nuevaSE.potionCategory);
                                 __instance.Message(MessageHud.MessageType.Center, msgLocalized);
                                 __result = false;
                                 
